@@ -1,0 +1,13 @@
+using System;
+
+
+namespace SELTANIA.Vision.Barcode.PDF417
+{
+	public class DecodeCWException:Exception
+	{
+		public DecodeCWException(string m):base(m)
+		{
+		}
+		
+	}
+}

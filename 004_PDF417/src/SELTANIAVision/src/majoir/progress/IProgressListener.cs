@@ -1,0 +1,9 @@
+using System;
+
+namespace SELTANIA.Vision.Progress
+{
+	public interface IProgressListener
+	{
+		void onProgress(double percentage, String info);
+	}
+}

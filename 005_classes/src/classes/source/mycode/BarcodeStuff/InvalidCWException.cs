@@ -1,0 +1,12 @@
+using System;
+
+namespace SELTANIA.Vision.Barcode.PDF417
+{
+    public class InvalidCWException : Exception
+    {
+        public InvalidCWException(String m)
+            : base(m)
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace SELTANIA.Vision.Util
+{
+    public class MathTools
+    {
+        /** converts an angle containing degress in radians a radian value */
+        public static double toRadians(double d)
+        {
+            return 0.01745277777777778 * d;
+        }
+        /** converts a radian angle into a degree angle */
+        public static double toDegrees(double r)
+        {
+            return r / 0.01745277777777778;
+        }
+
+        public static int[][] createArray2D(int r, int c)
+        {
+            int[][] retValue = new int[r][];
+            for (int i = 0; i < r; i++)
+                retValue[i] = new int[c];
+            return retValue;
+        }
+
+    }
+}

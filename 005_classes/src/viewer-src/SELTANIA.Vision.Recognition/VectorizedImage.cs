@@ -1,0 +1,91 @@
+using System;
+using  SELTANIA.Vision.Util;
+using System.Drawing;
+
+namespace SELTANIA.Vision.Recognition
+{
+    public  class VectorizedImage
+	{
+	
+		internal Vector lines =  new Vector(); 
+		internal Vector objectOs =  new Vector(); 
+
+		internal void addLine(Line l)
+		{
+			lines.addElement(l);
+		}
+
+
+		internal void addObject(ImageObject l)
+		{
+				objectOs.addElement(l);
+				lines.addElement(l.getPA());
+        }
+		
+		
+		public Vector getLines()
+		{
+			return lines;
+		}
+
+
+        public Vector getObjects()
+		{
+			return objectOs;
+		}
+
+
+		public Line[] getLinesAsArray()
+		{
+			Line[] l= new Line[lines.size()];
+			for (int i=0;i<l.GetLength(0);i++)
+				l[i] = (Line)lines.elementAt(i);
+			
+			return l;
+		}
+
+
+		private void render(Graphics g, Vector pLines, int x, int y)
+		{
+			Color[] colors =  new Color[ 7 ];
+			colors[ 0 ] = Color.Red;
+			colors[ 1 ] = Color.Green;
+			colors[ 2 ] = Color.Blue;
+			colors[ 3 ] = Color.Yellow;
+			colors[ 4 ] = Color.Cyan;
+			colors[ 5 ] = Color.Orange;
+			colors[ 6 ] = Color.Pink; 
+			for (int i = 0;i<pLines.size();i++)
+			{
+				Object o = pLines.elementAt(i);
+				if (o != null)
+				{
+					Line l=(Line)pLines.elementAt(i);
+					g.DrawLine(new System.Drawing.Pen(colors[i%colors.GetLength(0)]),(int)l.x1-x,(int)l.y1-y,
+						(int)l.x2-x,(int)l.y2-y);    
+				}
+			}
+		}
+
+		public void render(Graphics g)
+		{
+			render(g,lines,0,0);
+		}
+
+		public void exportToPNG(string file, Vector pLines, System.Drawing.Bitmap backImage, double px, double py)
+		{
+		}
+
+		public void exportToJPG(string file, Vector pLines, System.Drawing.Bitmap backImage, double px, double py)
+		{
+			int width = (int)px;
+			int height = (int)py;
+
+
+			if (pLines==null) 
+				pLines=lines;
+		}
+
+				
+	}
+}
