@@ -91,7 +91,7 @@ public class PDF417Reader {
 		return pda;
 	}
 
-	private PDF417Data ScanArea (SELTANIA.Vision.Recognition.RImage image, PDF417Area area) {
+	private PDF417Data ScanArea (RImage image, PDF417Area area) {
 
 		int i = 0;
 

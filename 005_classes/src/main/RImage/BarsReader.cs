@@ -172,13 +172,13 @@ namespace SELTANIA.Vision.Recognition
             alength.addElement(new RInteger(llength));
 
             // Remove quiet zones...
-            if (System.Convert.ToInt32(acolour.elementAt(acolour.size() - 1)) == RImage.BACKGROUND)
+            if (((RInteger)acolour.elementAt(acolour.size() - 1)).intValue() == RImage.BACKGROUND)
             {
                 alength.RemoveAt(acolour.size() - 1);
                 acolour.RemoveAt(acolour.size() - 1);
             }
 
-            if (System.Convert.ToInt32(acolour.elementAt(0)) == RImage.BACKGROUND)
+            if (((RInteger)acolour.elementAt(0)).intValue() == RImage.BACKGROUND)
             {
                 alength.RemoveAt(0);
                 acolour.RemoveAt(0);
@@ -186,7 +186,7 @@ namespace SELTANIA.Vision.Recognition
 
             double[] bwidths = new double[alength.size()];
 
-            for (int j = 0; j < alength.size(); j++) bwidths[j] = System.Convert.ToInt32(alength.elementAt(j));
+            for (int j = 0; j < alength.size(); j++) bwidths[j] = ((RInteger)alength.elementAt(j)).intValue();
             double min = bwidths[0];
 
             for (int j = 0; j < bwidths.GetLength(0); j++) if (bwidths[j] < min) min = bwidths[j];

@@ -202,7 +202,10 @@ namespace SELTANIA.Vision.Util
             for (int x = 0;x<w;x++)
             {
                 for (int i=0;i<h;i++)
-                    image.setPixel(i,x,lut[image.getPixel(i, x)] );
+                {
+                    int grey = lut[image.getGreyPixel(i, x)];
+                    image.setPixel(i, x, (grey<<16) + (grey<<8) + grey);
+                }
             }
 
         }

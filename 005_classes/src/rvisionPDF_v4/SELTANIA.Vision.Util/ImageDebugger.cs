@@ -43,7 +43,7 @@ namespace SELTANIA.Vision.Util
 
         public void exportText(int x, int y, string t)
         {
-           
+            g2.DrawString(t, SystemFonts.DefaultFont, new SolidBrush(colors[lastColor]), x, y);
         }
 
         private Color[] colors =  new Color[] 

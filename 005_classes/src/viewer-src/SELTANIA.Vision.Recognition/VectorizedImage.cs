@@ -72,8 +72,21 @@ namespace SELTANIA.Vision.Recognition
 			render(g,lines,0,0);
 		}
 
+		private Bitmap draw(Vector pLines, Bitmap backImage, int x, int y)
+		{
+			Bitmap b = new Bitmap(backImage.Width, backImage.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			Graphics g = Graphics.FromImage(b);
+			g.DrawImage(backImage, 0, 0, backImage.Width, backImage.Height);
+			render(g, pLines, x, y);
+			g.Dispose();
+			return b;
+		}
+
 		public void exportToPNG(string file, Vector pLines, System.Drawing.Bitmap backImage, double px, double py)
 		{
+			if (pLines==null) 
+				pLines=lines;
+			draw(pLines, backImage, (int)px, (int)py).Save(file, System.Drawing.Imaging.ImageFormat.Png);
 		}
 
 		public void exportToJPG(string file, Vector pLines, System.Drawing.Bitmap backImage, double px, double py)
@@ -84,6 +97,7 @@ namespace SELTANIA.Vision.Recognition
 
 			if (pLines==null) 
 				pLines=lines;
+			draw(pLines, backImage, width, height).Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
 		}
 
 				

@@ -5,7 +5,7 @@ namespace SELTANIA.Vision.Util
 		public static void Arraycopy(int[] tmp, int start, int[] output, int start2,
 			int len)
 		{
-			for (int a = 0; a < len; a++) output[a + start] = tmp[a + start2];
+			for (int a = 0; a < len; a++) output[a + start2] = tmp[a + start];
 		}
 	}
 }

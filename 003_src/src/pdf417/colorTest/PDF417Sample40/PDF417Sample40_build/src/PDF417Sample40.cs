@@ -26,7 +26,7 @@ public class PDF417Sample
   "pdf_multiple.png",  
   "pdf417scan.jpg"
     };
-    String dir = "images\\";
+    String dir = "images/";
 
     [STAThread]
     public static void Main(string[] args)
