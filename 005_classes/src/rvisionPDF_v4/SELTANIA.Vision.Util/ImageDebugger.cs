@@ -62,7 +62,7 @@ namespace SELTANIA.Vision.Util
         {
             lastColor++;
             lastColor = lastColor % colors.GetLength(0);
-            g2.DrawLine(new Pen(colors[lastColor]), (int)p.x, (int)p.y, (int)p.x,(int)p.y);
+            g2.FillRectangle(new SolidBrush(colors[lastColor]), (int)p.x, (int)p.y, 1, 1);
         }
 
 

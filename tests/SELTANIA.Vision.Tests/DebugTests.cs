@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Windows.Forms;
 using SELTANIA.Vision.Recognition;
 using SELTANIA.Vision.Util;
@@ -6,7 +8,7 @@ using Xunit;
 
 namespace SELTANIA.Vision.Tests
 {
-    public class DebugFrameTests
+    public class DebugTests
     {
         [Fact]
         public void ShowOpensThePictureWithLinesAndCaptionUntilNextIsClicked()
@@ -36,6 +38,31 @@ namespace SELTANIA.Vision.Tests
             Assert.Equal("Vectorized ", caption);
             Assert.False(frame.Visible);
             Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(10, 10).ToArgb());   // the line over the picture
+        }
+
+        [Fact]
+        public void ImageDebuggerDrawsTextLinesAndPointsAndSavesThemAsPng()
+        {
+            ImageDebugger debugger = new ImageDebugger(VectorizerTests.Bars());
+            debugger.exportText(10, 68, "WWW");
+            debugger.exportLine(new Line(70, 5, 95, 5));
+            debugger.exportPoint(new RPoint(90, 70));
+            string file = Path.Combine(Path.GetTempPath(), "debugger.png");
+            File.Delete(file);
+            debugger.export(file);
+            using (Bitmap saved = new Bitmap(file)) {
+                Assert.Equal(ImageFormat.Png.Guid, saved.RawFormat.Guid);
+                int red = 0;
+                for (int x = 10; x < 50; x++)
+                    for (int y = 68; y < 85; y++) {
+                        Color c = saved.GetPixel(x, y);
+                        if (c.R > 150 && c.G < 100) red++;
+                    }
+                Assert.True(red > 10);
+                Assert.Equal(Color.Green.ToArgb(), saved.GetPixel(80, 5).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), saved.GetPixel(90, 70).ToArgb());
+                Assert.Equal(Color.Black.ToArgb(), saved.GetPixel(22, 40).ToArgb());   // the back image
+            }
         }
     }
 }

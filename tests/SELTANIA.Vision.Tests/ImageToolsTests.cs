@@ -1,0 +1,56 @@
+using System.Drawing;
+using SELTANIA.Vision.Util;
+using Xunit;
+
+namespace SELTANIA.Vision.Tests
+{
+    public class ImageToolsTests
+    {
+        // vertical stripes of the given greys, each one w pixels wide and 2.5 w high
+        static RImage Stripes(int w, params int[] greys)
+        {
+            Bitmap b = new Bitmap(greys.Length * w, w * 5 / 2, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            using (Graphics g = Graphics.FromImage(b))
+                for (int i = 0; i < greys.Length; i++)
+                    g.FillRectangle(new SolidBrush(Color.FromArgb(greys[i], greys[i], greys[i])), i * w, 0, w, b.Height);
+            return new RImage(b);
+        }
+
+        [Fact]
+        public void EqualizeSpreadsFewGreyLevelsOverTheRange()
+        {
+            RImage image = Stripes(40, 100, 110, 120, 130);
+            new Histogram(image).equalize();
+            int last = -1;
+            for (int x = 20; x < 160; x += 40) {
+                int p = image.getPixel(50, x);
+                Assert.True(p >> 16 == (p & 0xff) && ((p >> 8) & 0xff) == (p & 0xff), "grey");
+                Assert.True((p & 0xff) > last);
+                last = p & 0xff;
+            }
+            Assert.True((image.getPixel(50, 20) & 0xff) < 100);
+            Assert.Equal(255, last);
+        }
+
+        [Fact]
+        public void StretchWidensANarrowGreyRange()
+        {
+            RImage image = Stripes(40, 100, 110, 120, 130);
+            new Histogram(image).stretch();
+            Assert.Equal(0, image.getGreyPixel(50, 20));
+            Assert.Equal(85, image.getGreyPixel(50, 60));
+            Assert.Equal(255, image.getGreyPixel(50, 140));
+        }
+
+        [Fact]
+        public void ThresholdsGiveOnlyForegroundAndBackgroundWithBarsAsForeground()
+        {
+            int[] bars = { 0, 255, 0, 255, 0, 255, 0, 255 };
+            foreach (RImage image in new[] { ImageTools.toBackWhite(Stripes(4, bars)), ImageTools.applyAdaptativeThreshold(Stripes(4, bars)) }) {
+                for (int x = 0; x < 31; x++)
+                    for (int y = 0; y < 9; y++)
+                        Assert.Equal(bars[x / 4] == 0 ? RImage.FOREGROUND : RImage.BACKGROUND, image.getPixel(y, x));
+            }
+        }
+    }
+}
