@@ -24,6 +24,10 @@ namespace SELTANIA.Vision.Tests
             Assert.Equal(Good, rec);
             Assert.Equal(2, Decode(new[] { 0, 6 }, out rec));
             Assert.Equal(Good, rec);
+            Assert.Equal(1, Decode(new[] { 7 }, out rec));
+            Assert.Equal(Good, rec);
+            Assert.Equal(2, Decode(new[] { 2, 7 }, out rec));
+            Assert.Equal(Good, rec);
             Assert.Equal(-1, Decode(new[] { 0, 2, 5 }, out rec));
         }
     }

@@ -13,6 +13,8 @@ namespace SELTANIA.Vision.Tests
         {
             SystemProperties.setProperty("settingsTestValue", "property");
             Assert.Equal("property", SystemProperties.getProperty("settingsTestValue", "default"));
+            SystemProperties.setProperty("settingsTestValue", "second");
+            Assert.Equal("second", SystemProperties.getProperty("settingsTestValue", "default"));
             Environment.SetEnvironmentVariable("settingsTestValue", "environment");
             try { Assert.Equal("environment", SystemProperties.getProperty("settingsTestValue", "default")); }
             finally { Environment.SetEnvironmentVariable("settingsTestValue", null); }

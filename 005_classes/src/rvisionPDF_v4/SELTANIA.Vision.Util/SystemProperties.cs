@@ -34,7 +34,7 @@ namespace SELTANIA.Vision.Util
         public static void setProperty(String name, String val)
         {
            
-            props.Add(name, val);
+            props[name] = val;
         }
         
         public static String getProperty(String name, String def)

@@ -34,7 +34,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
         //text submodes
         protected string[] setMixed = {"0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "&", System.Convert.ToChar(13)+"", System.Convert.ToChar(9)+"", ",", ":",
                                  "#", "-", ".", "$", "/", "+", "%", "*", "=", "^", "PL", " ", "LL", "AL", "PS"};
-        protected string[] setPunctuation = {";", "<", ">", "@", "[", "\\", "]", "_", "‘", "~", "!", System.Convert.ToChar(13)+"", System.Convert.ToChar(9)+"", ",", ":",
+        protected string[] setPunctuation = {";", "<", ">", "@", "[", "\\", "]", "_", "`", "~", "!", System.Convert.ToChar(13)+"", System.Convert.ToChar(9)+"", ",", ":",
                                  System.Convert.ToChar(10)+"", "-", ".", "$", "/", "\"", "|", "*", "(", ")", "?", "{", "}", System.Convert.ToChar(39)+"", "AL"};
 
         protected string[] setUpperAlpha = { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O", "P", "Q", "R", "S", "T", "U", "V", "W",
@@ -398,6 +398,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
                     //during each iteration, 5 codewords are taken as input
                     text_count += 6;
                     numCount = 0;
+                    if (added6 == 0) break;
                 }
             }
 

@@ -144,7 +144,7 @@ namespace SELTANIA.Vision.Barcode.PDF417.RS
             int[] Xi = new int[prime];
             int[] jlist = new int[prime];
 
-            for (int i = 1; i <= prime; i++)
+            for (int i = 2; i <= prime; i++)
             {
                 int reg = lambda.Eval(i);
                 if (reg == 0)
