@@ -26,6 +26,8 @@ namespace SELTANIA.Vision.Tests
         {
             RImage image = ImageTools.toBackWhite(new RImage(Pictures.Load("pdf2.jpg")));
             BarsReader reader = new BarsReader(null);
+            string oldDebugFile = "c:\\a\\scanline.png";
+            File.Delete(oldDebugFile);
             double[] start = null, stop = null, startAreas = null;
             foreach (Barcode1DObject bc in FindBars(image)) {
                 double[] areas = reader.convertBarsToWidths(BarsReader.ALG_AREAS, image, bc);
@@ -36,6 +38,7 @@ namespace SELTANIA.Vision.Tests
                 if (line[0] == 8) { start = line; startAreas = areas; }
                 if (line[0] == 7) stop = line;
             }
+            Assert.False(File.Exists(oldDebugFile), "the central line is saved outside debug mode");
             Assert.Equal(new double[] { 8, 1, 1, 1, 1, 1, 1, 3 }, start.Take(8));
             Assert.Equal(new double[] { 7, 1, 1, 3, 1, 1, 1, 2, 1 }, stop);
             double module = startAreas[1];

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using SELTANIA.Vision.Barcode.PDF417;
 using SELTANIA.Vision.PDF417;
 using Xunit;
@@ -31,6 +32,23 @@ namespace SELTANIA.Vision.Tests
             Assert.Equal("00001", d.macroPDFFields[PDF417Data.MACROPDF_SEGMENT]);
             Assert.Equal("123", d.macroPDFFields[PDF417Data.MACROPDF_FILEID]);
             Assert.Equal("~`|^\\_", Text(new PDF417CWDecoder(), new[] { 7, 879, 878, 891, 864, 755, 239 }));
+        }
+
+        [Fact]
+        public void TextGoesOnAfterReaderInitialisationOrAMacroTerminatorAndKeepsShiftedBytesOver127()
+        {
+            // 921 then "AB"; "AB", 922 then "AB": each decode must end
+            string[] texts = new string[2];
+            Assert.True(Task.Run(() => {
+                texts[0] = Text(new PDF417CWDecoder(), new[] { 3, 921, 1 });
+                texts[1] = Text(new PDF417CWDecoder(), new[] { 4, 1, 922, 1 });
+            }).Wait(10000), "Decode does not end");
+            Assert.Equal(new[] { "AB", "ABAB" }, texts);
+
+            // "AB" and 913 with the byte 252, in the text and in a Macro file name
+            PDF417CWDecoder d = new PDF417CWDecoder();
+            Assert.Equal("ABü", Text(d, new[] { 13, 1, 913, 252, 928, 111, 101, 123, 923, 0, 1, 913, 252 }));
+            Assert.Equal("ABü", d.macroPDFFields[PDF417Data.MACROPDF_FILENAME]);
         }
 
         [Fact]

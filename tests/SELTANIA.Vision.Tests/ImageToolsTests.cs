@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using SELTANIA.Vision.Util;
 using Xunit;
 
@@ -40,6 +42,32 @@ namespace SELTANIA.Vision.Tests
             Assert.Equal(0, image.getGreyPixel(50, 20));
             Assert.Equal(85, image.getGreyPixel(50, 60));
             Assert.Equal(255, image.getGreyPixel(50, 140));
+        }
+
+        [Fact]
+        public void RImageReadsOtherPixelFormatsAndCopiesItsOwnPixels()
+        {
+            foreach (PixelFormat f in new[] { PixelFormat.Format32bppArgb, PixelFormat.Format32bppRgb, PixelFormat.Format32bppPArgb }) {
+                Bitmap b = new Bitmap(4, 3, f);
+                b.SetPixel(1, 1, Color.FromArgb(10, 20, 30));
+                Assert.Equal(0x0a141e, new RImage(b).getPixel(1, 1));
+            }
+            // black on white, as a GIF: 8 bits a pixel, indexed
+            Bitmap rgb = new Bitmap(4, 3, PixelFormat.Format24bppRgb);
+            using (Graphics g = Graphics.FromImage(rgb)) g.Clear(Color.White);
+            rgb.SetPixel(1, 1, Color.Black);
+            MemoryStream gif = new MemoryStream();
+            rgb.Save(gif, ImageFormat.Gif);
+            RImage indexed = new RImage(new Bitmap(gif));
+            Assert.Equal(0, indexed.getPixel(1, 1));
+            Assert.True(indexed.getGreyPixel(0, 0) > 240);
+
+            RImage image = new RImage(rgb);
+            image.setPixel(1, 1, 0x123456);
+            Assert.Equal(0x123456, image.getCopy().getPixel(1, 1));
+            RImage blank = new RImage(4, 3);
+            blank.setPixel(1, 2, 0x123456);
+            Assert.Equal(0x123456, blank.getCopy().getPixel(1, 2));
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using System.Linq;
 using SELTANIA.Vision.PDF417;
 using Xunit;
@@ -52,6 +54,38 @@ namespace SELTANIA.Vision.Tests
             PDF417Data broken = Pictures.Read("pdf2_corrupt3.jpg").Single();
             Assert.True(broken.GetConfidence() < 0);
             Assert.NotEqual(Pictures.PDF2.Substring(3), Pictures.Text(broken));
+        }
+
+        // pdf2.jpg: 3 pixels a module; 12 rows of 12 pixels from y = 30; the left row indicator at x = 81..131
+        static PDF417Data ReadPdf2(Action<Bitmap> damage)
+        {
+            Bitmap b = Pictures.Load("pdf2.jpg");
+            damage(b);
+            return new PDF417Reader().Read(new RImage(b)).Single();
+        }
+
+        static void Paint(Bitmap b, Color c, int x, int y, int w, int h)
+        {
+            for (int i = x; i < x + w; i++)
+                for (int j = y; j < y + h; j++) b.SetPixel(i, j, c);
+        }
+
+        [Fact]
+        public void AnUnreadableRowIndicatorOrANoisyScanLineSpoilsNoOtherRow()
+        {
+            // rows 3 and 9: the indicator's fourth bar one module to the right, a pattern of no codeword
+            PDF417Data d = ReadPdf2(b => {
+                Paint(b, Color.White, 111, 66, 3, 12);
+                Paint(b, Color.Black, 126, 66, 3, 12);
+                Paint(b, Color.White, 120, 138, 3, 12);
+                Paint(b, Color.Black, 126, 138, 3, 12);
+            });
+            Assert.True(d.GetConfidence() > 0);
+            Assert.Equal(Pictures.PDF2.Substring(3), Pictures.Text(d));
+
+            // one line of pixels that change colour at every pixel
+            d = ReadPdf2(b => { for (int x = 100; x < 420; x++) b.SetPixel(x, 60, x % 2 == 0 ? Color.Black : Color.White); });
+            Assert.Equal(Pictures.PDF2.Substring(3), Pictures.Text(d));
         }
     }
 }

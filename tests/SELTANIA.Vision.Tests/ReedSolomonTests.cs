@@ -29,6 +29,9 @@ namespace SELTANIA.Vision.Tests
             Assert.Equal(2, Decode(new[] { 2, 7 }, out rec));
             Assert.Equal(Good, rec);
             Assert.Equal(-1, Decode(new[] { 0, 2, 5 }, out rec));
+            // past repair, with a root of the error locator that points outside the word
+            Assert.Equal(-1, Decode(new[] { 0, 1, 2 }, out rec));
+            Assert.Equal(-1, Decode(new[] { 1, 3, 4, 6 }, out rec));
         }
     }
 }

@@ -410,6 +410,7 @@ namespace SELTANIA.Vision.PDF417
             }
 
             int codeWord0 = GetCodeword(symbol, cluster);
+            if (codeWord0 == -1) return;
             int rowPosition = (int)Math.Floor((double)(codeWord0 / 30));
             rowPosition *= 3;
 
@@ -477,6 +478,7 @@ namespace SELTANIA.Vision.PDF417
                 if (goodScanLineForArray)
                 {
                     int codeWord = GetCodeword(symbol, cluster);
+                    if (pointer >= colPositions.GetLength(0)) return; // more codewords than a row holds: a false reading
                     realCW[arrayPointer] = cluster;
                     realRowNumbers[arrayPointer++] = codeWord;
 

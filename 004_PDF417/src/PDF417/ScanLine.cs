@@ -23,7 +23,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
 		}
 
 		private void Init() {
-		  eDistances = new int[(int)line.getLength()/2];
+		  eDistances = new int[(int)line.getLength()];
 		  positions = new int[eDistances.GetLength(0)];
 		  typeOfEdge = new int[eDistances.GetLength(0)];
 		  int j = 0;

@@ -32,9 +32,11 @@ namespace SELTANIA.Vision
 			BitmapData bd;
 
 			Rectangle Rect = new Rectangle(0, 0, width, height);
-			bd = im.LockBits(Rect, System.Drawing.Imaging.ImageLockMode.ReadOnly,im.PixelFormat);
+			// any other format (32-bit RGB, premultiplied, indexed...) is handed over as 32-bit ARGB
+			PixelFormat format = im.PixelFormat == PixelFormat.Format24bppRgb ? im.PixelFormat : PixelFormat.Format32bppArgb;
+			bd = im.LockBits(Rect, System.Drawing.Imaging.ImageLockMode.ReadOnly,format);
 			int pixelByteSize = 3;
-			if (im.PixelFormat == PixelFormat.Format32bppArgb)
+			if (format == PixelFormat.Format32bppArgb)
 				pixelByteSize = 4;
 			
 			for(int x = 0; x<width-1; x++)
@@ -81,10 +83,12 @@ namespace SELTANIA.Vision
 			Bitmap copy = new Bitmap(width , height, PixelFormat.Format24bppRgb); 
 			Graphics g = Graphics.FromImage(copy);
 			g.FillRectangle(new SolidBrush(Color.White), new Rectangle(0, 0, width, height));
-			g.DrawImage(image,0,0);
+			if (image != null) g.DrawImage(image,0,0);
 			g.Dispose();
 			g = null;
-			return new RImage(copy);
+			RImage erg = new RImage(copy);
+			erg.bmp = (int[,])bmp.Clone();
+			return erg;
 		}
 
 		public void setPixel(int row, int col , int val)

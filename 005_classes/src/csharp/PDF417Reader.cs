@@ -300,6 +300,7 @@ public class PDF417Reader {
 		}
 
 		int val = GetCodeword (Es, cluster);
+		if (val == -1) return;
 		int rowStartCW = (int) Math.Floor ((double)(val / 30));
 		rowStartCW *= 3;
 		int row = rowStartCW;
@@ -354,6 +355,7 @@ public class PDF417Reader {
 
 				val = GetCodeword (Es, cluster);
 
+				if (noCol >= colPositions.GetLength (0)) return; // more codewords than a row holds: a false reading
 				invClusterUsed [cwCounter] = cluster;
 				cwValues [cwCounter++] = val;
 				colPositions [noCol].Add (new RInteger (currentPos));

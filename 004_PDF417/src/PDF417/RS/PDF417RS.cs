@@ -95,9 +95,9 @@ namespace SELTANIA.Vision.Barcode.PDF417.RS
 		  int roots=0;
 		  int[] loc = new int[prime];
           int[] wpos = new int[prime];
-		  for (int i = 1; i <= prime; i++) {
+		  for (int i = 2; i <= prime; i++) {
 		    int r=C.Eval(i);
-		    if (r == 0) {
+		    if (r == 0 && prime-1-gf.indexOf[i] < rec.GetLength(0)) {
 			  loc[roots] = i;
 			  wpos[roots] = prime-1-gf.indexOf[i];
 			  roots++;

@@ -165,7 +165,7 @@ namespace SELTANIA.Vision.Util {
 			
 			for (int i = 0; i < w; i++)
 				for (int j = 0; j < h; j++)
-					image.setPixel (j, i, values[image.getPixel (j, i)]);
+					image.setPixel (j, i, values[image.getGreyPixel (j, i)] * 0x010101);
 			
 		}	
 		

@@ -74,6 +74,9 @@ namespace SELTANIA.Vision.Barcode
 		    }
     //	Gause Jordan
 		    for (i=1; i<=n; i++){
+			    for (k=i+1; k<=n && x[i,i] == 0.0; k++)
+				    if (x[k,i] != 0.0)
+					    for (j=1; j<=m; j++) { e = x[i,j]; x[i,j] = x[k,j]; x[k,j] = e; }
 			    d=x[i,i];
 			    if ('\0' == d.CompareTo(0.0)) {
 				    break;

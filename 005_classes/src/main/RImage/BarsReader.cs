@@ -165,7 +165,7 @@ namespace SELTANIA.Vision.Recognition
 
             }
 
-            i.export("c:\\a\\scanline.png");
+            if (SystemProperties.getDebug()) i.export(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "scanline.png"));
             // atencio, aquests bytes finals no sabem si son fiables !
 
             acolour.addElement(new RInteger(lcolour));

@@ -88,6 +88,11 @@ namespace SELTANIA.Vision.Barcode
             // gauss
             for (i = 1; i <= n; i++)
             {
+                // a zero on the diagonal: swap in a row below that has a non-zero in this column
+                for (int k = i + 1; k <= n && m[i, i] == 0.0; k++)
+                    if (m[k, i] != 0.0)
+                        for (int j = 1; j <= p2; j++) { temp = m[i, j]; m[i, j] = m[k, j]; m[k, j] = temp; }
+
                 element = m[i, i]; //get the diagonal element
 
                 if (element == 0.0)

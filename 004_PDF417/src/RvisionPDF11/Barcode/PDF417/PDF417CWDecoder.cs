@@ -176,7 +176,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
                                 bytes[x] = (byte)stringCW[x];
                             try
                             {
-                                System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+                                System.Text.Encoding encoding = System.Text.Encoding.GetEncoding("iso-8859-1");
                                
                                 if (field >= 0 && field < macroPDFFields.GetLength(0))
                                     macroPDFFields[field]= encoding.GetString(bytes);
@@ -196,7 +196,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
                         pointer[0]++;
 
                     }
-                    else if ((cw == LATCH_TO_TEXT) || pointer[0] == 1)
+                    else
                     {
                         if (cw == LATCH_TO_TEXT)
                             pointer[0]++;
@@ -320,7 +320,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
             byte[] bytes;
             try
             {
-                System.Text.ASCIIEncoding encoding = new System.Text.ASCIIEncoding();
+                System.Text.Encoding encoding = System.Text.Encoding.GetEncoding("iso-8859-1");
                
                 bytes = encoding.GetBytes(message);
              }

@@ -147,7 +147,7 @@ namespace SELTANIA.Vision.Barcode.PDF417.RS
             for (int i = 2; i <= prime; i++)
             {
                 int reg = lambda.Eval(i);
-                if (reg == 0)
+                if (reg == 0 && prime - 1 - gf.indexOf[i] < rec.GetLength(0)) // a root must point into the word
                 {
                     Xi[rootsNumber] = i; //  store the error location number indices
                     jlist[rootsNumber] = (prime - 1 - gf.indexOf[i]); // save the error location i.e. the log 
