@@ -25,9 +25,9 @@ namespace SELTANIA.Vision.Recognition {
         }
         public bool contains(int x, int y)
         {
-            return contains2(x, y);
+            return containsRightRay(x, y);
         }
-        private bool contains1(int x, int y)
+        private bool containsEvenOdd(int x, int y)
         {
             int i, j;
             bool c = false;
@@ -43,7 +43,7 @@ namespace SELTANIA.Vision.Recognition {
             }
             return c;
         }
-        private bool contains2(int x, int y)
+        private bool containsRightRay(int x, int y)
         {
 
             if (size() <= 2)

@@ -70,17 +70,17 @@ public class PDF417Reader {
 		else
 			image = inputImage;
 		inputImage = null;
-		PAVectorizer v1 = new PAVectorizer ();
-		VectorizedImage vi = v1.vectorize (image);
+		PAVectorizer vectorizer = new PAVectorizer ();
+		VectorizedImage vi = vectorizer.vectorize (image);
 		if (debug) {
 			Line[] lines = vi.getLinesAsArray ();
 			DebugFrame.defaultInstance.show (image, lines, "Vectorized ");
 		}
 
-		Vector v2 = FindPDF417 (image, vi);
+		Vector areas = FindPDF417 (image, vi);
 
-		for (int i = 0; i < v2.size (); i++) {
-			PDF417Data pd = ScanArea (image, (PDF417Area)v2.elementAt (i));
+		for (int i = 0; i < areas.size (); i++) {
+			PDF417Data pd = ScanArea (image, (PDF417Area)areas.elementAt (i));
 			if (pd != null)
 				v.Add (pd);
 		}
@@ -459,22 +459,22 @@ public class PDF417Reader {
 	public Vector FindPDF417 (RImage image, VectorizedImage vi) {
 		Vector v = new Vector ();
 
-		Barcode1DFinder br = new Barcode1DFinder (null);
+		Barcode1DFinder finder = new Barcode1DFinder (null);
 
 
-		br.minbars = 4;
-		br.supportBrokenBars = false;
+		finder.minbars = 4;
+		finder.supportBrokenBars = false;
 
-		BarsReader br2 = new BarsReader (null);
-
-
-		Vector vv = br.findBarcodes (vi, image, true);
+		BarsReader barsReader = new BarsReader (null);
 
 
-		for (int i = 0; i < vv.size (); i++) {
-			Barcode1DObject bc = (Barcode1DObject)vv.elementAt (i);
-			double[] C = br2.convertBarsToWidths (BarsReader.ALG_AREAS, image, bc);
-			bc.setWidths (C);
+		Vector candidates = finder.findBarcodes (vi, image, true);
+
+
+		for (int i = 0; i < candidates.size (); i++) {
+			Barcode1DObject bc = (Barcode1DObject)candidates.elementAt (i);
+			double[] widths = barsReader.convertBarsToWidths (BarsReader.ALG_AREAS, image, bc);
+			bc.setWidths (widths);
 			bc.setFlag (0);
 		}
 
@@ -484,13 +484,13 @@ public class PDF417Reader {
 		int stopMask = 0x0004;
 		int endStopMask = 0x0008;
 
-		for (int i = 0; i < vv.size (); i++) {
-			Barcode1DObject bc = (Barcode1DObject)vv.elementAt (i);
-			double[] C = bc.getWidths ();
+		for (int i = 0; i < candidates.size (); i++) {
+			Barcode1DObject bc = (Barcode1DObject)candidates.elementAt (i);
+			double[] widths = bc.getWidths ();
 
 			if (debug) {
 				Console.WriteLine ("Candidate bars width: ");
-				for (int j = 0; j < C.GetLength (0); j ++) Console.Write (" "+C [j]);
+				for (int j = 0; j < widths.GetLength (0); j ++) Console.Write (" "+widths [j]);
 				Console.WriteLine ("");
 
 			}
@@ -503,19 +503,19 @@ public class PDF417Reader {
 				}
 			}
 
-			if (IsMatchPattern (bc, C, START_CHAR, START_CHAR.GetLength (0) - 1, 0)) bc.setFlag (bc.getFlag () | startMask);
-			if (IsMatchPattern (bc, C, STOP_CHAR_REVERSE, STOP_CHAR_REVERSE.GetLength (0) , 0))  bc.setFlag (bc.getFlag () | endStopMask);
+			if (IsMatchPattern (bc, widths, START_CHAR, START_CHAR.GetLength (0) - 1, 0)) bc.setFlag (bc.getFlag () | startMask);
+			if (IsMatchPattern (bc, widths, STOP_CHAR_REVERSE, STOP_CHAR_REVERSE.GetLength (0) , 0))  bc.setFlag (bc.getFlag () | endStopMask);
 
-			if (IsMatchPattern (bc, C, STOP_CHAR, STOP_CHAR.GetLength (0), C.GetLength (0) - 9))  bc.setFlag (bc.getFlag () | endMask);
-			if (IsMatchPattern (bc, C, START_CHAR_REVERSE, START_CHAR_REVERSE.GetLength (0), C.GetLength (0) - 8))  bc.setFlag (bc.getFlag () | stopMask);
+			if (IsMatchPattern (bc, widths, STOP_CHAR, STOP_CHAR.GetLength (0), widths.GetLength (0) - 9))  bc.setFlag (bc.getFlag () | endMask);
+			if (IsMatchPattern (bc, widths, START_CHAR_REVERSE, START_CHAR_REVERSE.GetLength (0), widths.GetLength (0) - 8))  bc.setFlag (bc.getFlag () | stopMask);
 
 		}
 
-		for (int i = 0; i < vv.size (); i++) {
-			Barcode1DObject b1 = (Barcode1DObject)vv.elementAt (i);
+		for (int i = 0; i < candidates.size (); i++) {
+			Barcode1DObject b1 = (Barcode1DObject)candidates.elementAt (i);
 			if ((b1.getFlag () & startMask) != 0) {
-				for (int j = 0; j < vv.size (); j ++) {
-					Barcode1DObject b2 = (Barcode1DObject)vv.elementAt (j);
+				for (int j = 0; j < candidates.size (); j ++) {
+					Barcode1DObject b2 = (Barcode1DObject)candidates.elementAt (j);
 					if ((b2.getFlag () & endMask) != 0) {
 						Line g1 = ((ImageObject)b1.bars.elementAt (0)).getPA ();
 						Line g2 = ((ImageObject)b2.bars.elementAt (b2.bars.size () - 1)).getPA ();
@@ -536,11 +536,11 @@ public class PDF417Reader {
 			}
 		}
 
-		for (int i = 0; i < vv.size (); i++) {
-			Barcode1DObject b1 = (Barcode1DObject)vv.elementAt (i);
+		for (int i = 0; i < candidates.size (); i++) {
+			Barcode1DObject b1 = (Barcode1DObject)candidates.elementAt (i);
 			if ((b1.getFlag () & endStopMask) != 0) {
-				for (int j = 0; j < vv.size (); j ++) {
-					Barcode1DObject b2 = (Barcode1DObject)vv.elementAt (j);
+				for (int j = 0; j < candidates.size (); j ++) {
+					Barcode1DObject b2 = (Barcode1DObject)candidates.elementAt (j);
 					if ((b2.getFlag () & stopMask) != 0) {
 						Line g2 = ((ImageObject)b1.bars.elementAt (0)).getPA ();
 						Line g1 = ((ImageObject)b2.bars.elementAt (b2.bars.size () - 1)).getPA ();

@@ -126,12 +126,12 @@ namespace SELTANIA.Vision.Recognition
             RPoint p1 = Line.createLine(barcode.corner1, barcode.corner2).getMiddlePoint();
             RPoint p2 = Line.createLine(barcode.corner3, barcode.corner4).getMiddlePoint();
 
-            ImageDebugger i = new ImageDebugger(image.getImage());
+            ImageDebugger debugImage = new ImageDebugger(image.getImage());
 
             // Build the image vector from the direct line
             LineWalker lw = new LineWalker((int)p1.x, (int)p1.y, (int)p2.x, (int)p2.y);
             RPoint tp = lw.getNextPoint();
-            i.exportPoint(tp);
+            debugImage.exportPoint(tp);
             RPoint last = tp;
 
             lcolour = image.getPixel(tp);
@@ -143,7 +143,7 @@ namespace SELTANIA.Vision.Recognition
                 if ((System.Math.Round(tp.x) != (System.Math.Round(last.x))) ||
                     (System.Math.Round(tp.y) != System.Math.Round(last.y)))
                 {
-                    i.exportPoint(tp);
+                    debugImage.exportPoint(tp);
 
                     // Get the pixel colour
                     colour = image.getPixel(tp);
@@ -165,7 +165,7 @@ namespace SELTANIA.Vision.Recognition
 
             }
 
-            if (SystemProperties.getDebug()) i.export(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "scanline.png"));
+            if (SystemProperties.getDebug()) debugImage.export(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "scanline.png"));
             // atencio, aquests bytes finals no sabem si son fiables !
 
             acolour.addElement(new RInteger(lcolour));

@@ -111,7 +111,7 @@ namespace SELTANIA.Vision.Recognition
             area = 0;
 			
 			
-			Vector preims = new Vector();
+			Vector perimeterPoints = new Vector();
 			
 			RPoint p = w.getNextPoint();
     		
@@ -151,15 +151,15 @@ namespace SELTANIA.Vision.Recognition
 				cx += (int)p.x;
 				
 				if (image.isInPerimeter4(p))
-					preims.addElement(p);
+					perimeterPoints.addElement(p);
 						
 				p = w.getNextPoint();
 			}
 			
 			// Initializes the perimeter pixels
-			perimeterPixels = new RPoint[preims.size()];
+			perimeterPixels = new RPoint[perimeterPoints.size()];
 			for (int i = 0; i < perimeterPixels.Length; i++)
-				perimeterPixels[i] = (RPoint) preims.elementAt(i);
+				perimeterPixels[i] = (RPoint) perimeterPoints.elementAt(i);
 			
 			// Calculate the center of mass
 			centerOfMass = new RPoint(cx / area, cy / area);

@@ -62,10 +62,10 @@ namespace SELTANIA.Vision.Recognition
 		/// <returns></returns>
 		public bool contains(int x,int y)
 		{
-			return contains2(x,y);
+			return containsRightRay(x,y);
 		}
 		
-		private bool contains1(int x,int y)
+		private bool containsEvenOdd(int x,int y)
 		{
 				// A point is in a polygon if a line from the point to infinity crosses the 
 				// polygon an odd number of times
@@ -90,7 +90,7 @@ namespace SELTANIA.Vision.Recognition
 		/// <param name="y"></param>
 		/// <returns></returns>
 			
-		private bool contains2(int x,int y)
+		private bool containsRightRay(int x,int y)
 		{
 			if (size()<=2)return false;
 			if (!calculateRect().Contains(x,y)) return false;

@@ -108,12 +108,12 @@ namespace SELTANIA.Vision.Util
 
         public void stretch()
         {
-            int in1 = 0;
-            int iSecondMaximum = 0;
-            int one_percentOfImage = 0;
-            int tam = 10;
-            if (tam > 0) one_percentOfImage = (int)((image.getWidth() * image.getHeight()) * tam / 200.0);
-            else one_percentOfImage = 0;
+            int min = 0;
+            int max = 0;
+            int count = 0;
+            int percentStretch = 10;
+            if (percentStretch > 0) count = (int)((image.getWidth() * image.getHeight()) * percentStretch / 200.0);
+            else count = 0;
 
             bool exit = false;
             int i = -1;
@@ -127,8 +127,8 @@ namespace SELTANIA.Vision.Util
                     exit = true;
                 }
             }
-            while ((accumulative <= one_percentOfImage )&&(!exit));
-            in1 = i;
+            while ((accumulative <= count )&&(!exit));
+            min = i;
 
             i = 256;
             exit = false;
@@ -142,27 +142,27 @@ namespace SELTANIA.Vision.Util
                     exit = true;
                 }
             }
-            while ((accumulative <= one_percentOfImage )&&(!exit));
-            iSecondMaximum = i;
+            while ((accumulative <= count )&&(!exit));
+            max = i;
 
-            if (iSecondMaximum <= in1) return;
+            if (max <= min) return;
             int lut;
             int[] realLut = new int[256];
             for (int x = 0; x < 256; x++)
             {
                 {
-                    lut = x - in1;
-                    lut = (int)((256.0 * lut / (iSecondMaximum - in1)));
+                    lut = x - min;
+                    lut = (int)((256.0 * lut / (max - min)));
                     if (lut < 0) lut = 0;
                     if (lut > 255) lut = 255;
                     realLut[x] = lut;
                 }
             }
             int w = image.getWidth();
-            int width = image.getHeight();
+            int height = image.getHeight();
             int size = 0;
             for (int x = 0; x < w; x++) {
-                for (int y = 0; y < width; y++) {
+                for (int y = 0; y < height; y++) {
                     size++;
                     int val = image.getPixel(y, x);
                     int r = (val&0x00ff0000) >> 16;

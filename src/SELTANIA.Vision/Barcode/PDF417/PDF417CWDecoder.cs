@@ -129,12 +129,12 @@ namespace SELTANIA.Vision.Barcode.PDF417
                     {
                         pointer[0]++;
                       
-                        int[] temp = new int[2];
-                        temp[0] = cws[pointer[0]++];
-                        temp[1] = cws[pointer[0]++];
-                        int[] temp2 = { 0 };
+                        int[] segmentCodewords = new int[2];
+                        segmentCodewords[0] = cws[pointer[0]++];
+                        segmentCodewords[1] = cws[pointer[0]++];
+                        int[] segmentPointer = { 0 };
 
-                        macroPDFFields[PDF417Data.MACROPDF_SEGMENT] = FromBase900(temp, temp2, 2);
+                        macroPDFFields[PDF417Data.MACROPDF_SEGMENT] = FromBase900(segmentCodewords, segmentPointer, 2);
 
                       
                         string message = "";

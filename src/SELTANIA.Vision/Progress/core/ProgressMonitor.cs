@@ -55,15 +55,15 @@ namespace SELTANIA.Vision.Progress.core
         /// <param name="step">step in within subprocess</param>
         public void reportProgress(double step)
         {
-            double pixPart = step / (double)numberofStepsSubprocess * 100f;
-            pixPart = pixPart * percentStep / 100;
+            double percentSub = step / (double)numberofStepsSubprocess * 100f;
+            percentSub = percentSub * percentStep / 100;
 
-            pixPart = pixPart + currentPercent;
+            percentSub = percentSub + currentPercent;
             //Only report when passed 2 seconds
 
             if (listener != null && DateTime.Now.Subtract(lastReport).TotalSeconds > 2)
             {
-                listener.onProgress(pixPart, "");
+                listener.onProgress(percentSub, "");
                 lastReport = DateTime.Now;
             }
         }

@@ -15,10 +15,10 @@ namespace SELTANIA.Vision.Barcode.PDF417.RS
             indexOf = new int[prime + 1];
             alpha = a;
             mm = c;
-            Init3();
+            Init();
         }
 
-        private void Init3()
+        private void Init()
         {
             alphaTo = new int[prime + 1];
             indexOf = new int[prime + 1];
