@@ -226,7 +226,7 @@ public class PDF417Reader {
 		PDF417RS rs = new PDF417RS ();
 		int errorswRS = 0;
 		try {
-			errorswRS = rs.Decode (codewords, (int) Math.Pow (2, ecLevel.GetValue () + 1));
+			errorswRS = rs.Decode (codewords, EcLen);
 		} catch (Exception e) {
 			errorswRS = -1;
 			Console.WriteLine (e.StackTrace);
@@ -234,7 +234,7 @@ public class PDF417Reader {
 
 		if (debug) System.Console.WriteLine ("\nRS result="+errorswRS);
 
-		int [] finalCW = new int [codewords.GetLength (0) - (int) Math.Pow (2, ecLevel.GetValue () + 1)];
+		int [] finalCW = new int [codewords.GetLength (0) - EcLen];
 
 		for (i = 0; i < finalCW.GetLength (0); i ++) finalCW [i] = codewords [i];
 
@@ -250,7 +250,7 @@ public class PDF417Reader {
 
 		try {
 			int [] result = decoder.Decode (finalCW);
-			PDF417Data data = new PDF417Data (result, (int)area.startBar.x1, (int)area.startBar.y1, decoder.macroPDFFields,  errorswRS, (int)Math.Pow (2, ecLevel.GetValue () + 1) / 2);
+			PDF417Data data = new PDF417Data (result, (int)area.startBar.x1, (int)area.startBar.y1, decoder.macroPDFFields,  errorswRS, EcLen / 2);
 
 			long time = System.DateTime.Now.Ticks;
 

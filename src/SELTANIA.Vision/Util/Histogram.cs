@@ -130,7 +130,7 @@ namespace SELTANIA.Vision.Util
             while ((accumulative <= count )&&(!exit));
             min = i;
 
-            i = 256;
+            i = MAX;
             exit = false;
             accumulative = 0;
             do
@@ -147,8 +147,8 @@ namespace SELTANIA.Vision.Util
 
             if (max <= min) return;
             int lut;
-            int[] realLut = new int[256];
-            for (int x = 0; x < 256; x++)
+            int[] realLut = new int[MAX];
+            for (int x = 0; x < MAX; x++)
             {
                 {
                     lut = x - min;

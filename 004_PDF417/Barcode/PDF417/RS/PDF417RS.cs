@@ -11,7 +11,7 @@ namespace SELTANIA.Vision.Barcode.PDF417.RS
 		int[] indexOf = new int[930];
 
 		public PDF417RS() {
-		  gf = new GField(929,3);
+		  gf = new GField(prime,3);
 		}
 
 	    

@@ -278,7 +278,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
                                 alphaSubmode = SUBMODE_MIXED;
                             if (ch.Equals("PS"))
                             {
-                                if (i == 1 && index + 1 < cw.GetLength(0) && cw[index + 1] == 913)
+                                if (i == 1 && index + 1 < cw.GetLength(0) && cw[index + 1] == SHIFT_TO_BYTE)
                                 {
                                     break;
                                 }

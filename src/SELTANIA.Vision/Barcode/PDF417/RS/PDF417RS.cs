@@ -10,7 +10,7 @@ namespace SELTANIA.Vision.Barcode.PDF417.RS
 
         public PDF417RS()
         {
-            gf = new GField(929, 3);
+            gf = new GField(prime, 3);
         }
         public int Decode(int[] rec, int ecLen)
         {
