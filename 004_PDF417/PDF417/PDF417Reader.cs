@@ -411,7 +411,7 @@ namespace SELTANIA.Vision.PDF417
 
             int codeWord0 = GetCodeword(symbol, cluster);
             if (codeWord0 == -1) return;
-            int rowPosition = (int)Math.Floor((double)(codeWord0 / 30));
+            int rowPosition = codeWord0 / 30;
             rowPosition *= 3;
 
             int rowWalked = rowPosition;
@@ -428,7 +428,7 @@ namespace SELTANIA.Vision.PDF417
                 if (cluster == 1)
                 {
                     cwArrayRowsMod.AddValue((codeWord0 % 30) % 3);
-                    ecLevel.AddValue((int)Math.Floor((double)((codeWord0 % 30) / 3)));
+                    ecLevel.AddValue((codeWord0 % 30) / 3);
                 }
 
                 if (cluster == 0)
@@ -554,9 +554,6 @@ namespace SELTANIA.Vision.PDF417
                 codeWord0 = realRowNumbers[arrayPointer];
                 cluster = realCW[arrayPointer];
 
-                int divisor = (int)Math.Floor((double)(codeWord0 / 30));
-                divisor += cluster;
-
                 if (cluster == 0 && codeWord0 != -1)
                     cwArrayCols.AddValue(codeWord0 % 30 + 1);
             }
@@ -573,8 +570,7 @@ namespace SELTANIA.Vision.PDF417
             {
                 if (PDF417Decoder.E_DISTANCES[cluster][j].Equals(curr))
                 {
-                    int res = j;
-                    return res;
+                    return j;
                 }
             }
 

@@ -55,8 +55,7 @@ namespace SELTANIA.Vision.Recognition
                         image.setVisited(currentI, currentJ);
                         if (image.getPixel(currentJ, currentI) == RImage.FOREGROUND)
                         {
-                            ImageObject obj = new ImageObject(image, new RPoint(currentI, currentJ));
-                            return obj;
+                            return new ImageObject(image, new RPoint(currentI, currentJ));
                         }
                     }
                     currentI++;

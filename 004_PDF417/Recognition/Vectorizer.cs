@@ -47,7 +47,6 @@ namespace SELTANIA.Vision.Recognition
                 if (!checkChord((int)end.x, (int)end.y, all))
                 {
                     // The point should break the line
-                    Line l = new Line(start.x, start.y, lastPixel.x, lastPixel.y);
                     break;
                 }
                 all.addElement(end);

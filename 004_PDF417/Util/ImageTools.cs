@@ -34,8 +34,8 @@ namespace SELTANIA.Vision.Util {
 					sum = 0;
 					for( int k = 0; k < kernel; k++) {
 						for( int l = 0; l < kernel; l++) {
-							tempj = j - (int)Math.Floor ((double)(kernel/2)) + k;
-							tempi = i - (int)Math.Floor ((double)(kernel/2)) + l;
+							tempj = j - kernel/2 + k;
+							tempi = i - kernel/2 + l;
 							if( tempj >= 0 && tempi >= 0 && 
 							    tempj < h && tempi < w) {
 								sum += image.getGreyPixel (tempj, tempi);
@@ -59,7 +59,6 @@ namespace SELTANIA.Vision.Util {
 		public static RImage applyThreshold(RImage image) {
 			int h = image.getHeight();
 			int w = image.getWidth();
-			RImage rimage = image;
 			Histogram hist = new Histogram(image);
 			int threshold = hist.getThreshold();
 
@@ -67,12 +66,12 @@ namespace SELTANIA.Vision.Util {
 				for(int i = 0; i < w; i++) {
 					int colorv = image.getGreyPixel(j,i);
 					if( colorv > threshold)
-						rimage.setPixel(j, i, RImage.BACKGROUND);
+						image.setPixel(j, i, RImage.BACKGROUND);
 					else
-						rimage.setPixel(j, i, RImage.FOREGROUND);
+						image.setPixel(j, i, RImage.FOREGROUND);
 				}
 			}
-			return rimage;
+			return image;
 		}
 
 	} // ends 

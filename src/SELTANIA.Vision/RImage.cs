@@ -93,7 +93,7 @@ namespace SELTANIA.Vision
 
 		public void setPixel(int row, int col , int val)
 		{
-			bmp[col,row] = (int)val;
+			bmp[col,row] = val;
 		}
 		public void setPixel(RPoint p, int val)
 		{

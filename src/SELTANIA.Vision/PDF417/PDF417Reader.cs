@@ -301,7 +301,7 @@ public class PDF417Reader {
 
 		int val = GetCodeword (Es, cluster);
 		if (val == -1) return;
-		int rowStartCW = (int) Math.Floor ((double)(val / 30));
+		int rowStartCW = val / 30;
 		rowStartCW *= 3;
 		int row = rowStartCW;
 
@@ -314,7 +314,7 @@ public class PDF417Reader {
 
 			if (cluster == 1) {
 				cwArrayRowsMod.AddValue (val % 30 % 3);
-				ecLevel.AddValue ((int) Math.Floor ((double) (val % 30 / 3)));
+				ecLevel.AddValue (val % 30 / 3);
 			}
 
 			if (cluster == 0)
@@ -409,8 +409,6 @@ public class PDF417Reader {
 		if (cwCounter >= 3) {
 			val = cwValues [cwCounter];
 			cluster = invClusterUsed [cwCounter];
-			int K = (int) Math.Floor ((double)(val / 30));
-			K += cluster;
 
 				if (cluster == 0) if (val != -1)cwArrayCols.AddValue (val % 30 + 1);
 

@@ -57,9 +57,7 @@ namespace SELTANIA.Vision.Recognition
 				{
 					Vector result = sortParallelAlignedObjects(set);
                     calculateDistances(result);
-					int counter = 0;
-					counter = result.size();
-					if (counter > minbars)
+					if (result.size() > minbars)
 					{
 						Vector list = getGroupsOfObjects(result);
 						for (i = 0; i < list.size(); i++)
@@ -292,7 +290,7 @@ namespace SELTANIA.Vision.Recognition
                 for (int i = minDistIndex - 1; i >= 0; i--)
                 {
                     ImageObject tO = (ImageObject)parallelObjects.elementAt(i);
-                    Line tV = ((ImageObject)parallelObjects.elementAt(i)).getPA();
+                    Line tV = tO.getPA();
                     if (tV.marked)
                     {
                         break;
@@ -311,7 +309,7 @@ namespace SELTANIA.Vision.Recognition
                 for (int i = minDistIndex; i < parallelObjects.size(); i++)
                 {
                     ImageObject tO = (ImageObject)parallelObjects.elementAt(i);
-                    Line tV = ((ImageObject)parallelObjects.elementAt(i)).getPA();
+                    Line tV = tO.getPA();
                     if (tV.marked)
                     {
                         break;

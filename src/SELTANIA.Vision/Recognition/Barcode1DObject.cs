@@ -171,8 +171,8 @@ namespace SELTANIA.Vision.Recognition
 			ImageDebugger id = new ImageDebugger(backImage);
 			for (int i = 0; i < bars.size(); i++)
 			{
-				Line tO = ((Line) ((ImageObject) bars.elementAt(i)).getPA());
-				id.exportLine(tO);
+				Line tV = ((ImageObject) bars.elementAt(i)).getPA();
+				id.exportLine(tV);
 			}
 			id.export(file);
 		}

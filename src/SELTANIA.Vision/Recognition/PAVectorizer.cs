@@ -71,8 +71,7 @@ namespace SELTANIA.Vision.Recognition
                         image.setVisited(currentI, currentJ);
                         if (image.getPixel(currentJ, currentI) == RImage.FOREGROUND)
                         {
-                            ImageObject ret = new ImageObject(image, new RPoint(currentI, currentJ));
-                            return ret;
+                            return new ImageObject(image, new RPoint(currentI, currentJ));
                         }
                     }
                     currentI++;

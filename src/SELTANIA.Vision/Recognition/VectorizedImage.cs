@@ -91,13 +91,9 @@ namespace SELTANIA.Vision.Recognition
 
 		public void exportToJPG(string file, Vector pLines, System.Drawing.Bitmap backImage, double px, double py)
 		{
-			int width = (int)px;
-			int height = (int)py;
-
-
 			if (pLines==null) 
 				pLines=lines;
-			draw(pLines, backImage, width, height).Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
+			draw(pLines, backImage, (int)px, (int)py).Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
 		}
 
 				

@@ -61,8 +61,6 @@ namespace SELTANIA.Vision.Recognition
                 if (!checkChord((int)p.x,(int)p.y,checkPoints))
                 {
                     // Force all the walking of the segment
-                    Line line = new Line(start.x, start.y,
-                                                     lastPoint.x, lastPoint.y);
                     break;
                 }
 

@@ -41,10 +41,10 @@ namespace SELTANIA.Vision.Util
                     else
                     {
                         int col1 = image.getPixel(row, col);
-                        int red = (int) (((col1 & 0x00ff0000) >> 16));
-                        int green = (int) (((col1 & 0x0000ff00) >> 8));
-                        int blue = (int) ((col1 & 0x000000ff));
-                        double pixelValue = (double) ((red*0.3333) + (green * 0.3333) + (blue * 0.3333) + 0.5);
+                        int red = (col1 & 0x00ff0000) >> 16;
+                        int green = (col1 & 0x0000ff00) >> 8;
+                        int blue = col1 & 0x000000ff;
+                        double pixelValue = (red*0.3333) + (green * 0.3333) + (blue * 0.3333) + 0.5;
                         histogram[(int) pixelValue]++;
                         total += (int)pixelValue;
                     }
@@ -82,7 +82,7 @@ namespace SELTANIA.Vision.Util
                         chi += this.histogram[i];
                     }
                     if (chi == 0) u = oldThresh;
-                    else u = u/( (double)chi);
+                    else u = u/chi;
                     chi = 0;
                     for (i = oldThresh; i < MAX; i++)
                     {
@@ -90,7 +90,7 @@ namespace SELTANIA.Vision.Util
                         chi += this.histogram[i];
                     }
                     if (chi == 0) uu = oldThresh;
-                    else uu = uu/(double)chi;
+                    else uu = uu/chi;
                     th = (int)((u + uu)*0.5);
                     if (ii > 40)
                     {

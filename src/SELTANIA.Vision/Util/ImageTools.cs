@@ -42,8 +42,8 @@ namespace SELTANIA.Vision.Util
                     {
                         for (int m = 0; m < MaskSize; m++)
                         {
-                            a = j - (int)(Math.Floor((double)MaskSize / 2)) + l;
-                            b = k - (int)(Math.Floor((double)MaskSize / 2)) + m;
+                            a = j - MaskSize / 2 + l;
+                            b = k - MaskSize / 2 + m;
                             if (a >= 0 && b >= 0 && a < br && b < bc)
                             {
                                 total += image.getGreyPixel(a,b);
@@ -66,7 +66,6 @@ namespace SELTANIA.Vision.Util
         {
             int br = image.getHeight();
             int bc = image.getWidth();
-            RImage newImage = image;
             Histogram h = new Histogram(image);
             int th = h.getThreshold();
 
@@ -76,13 +75,13 @@ namespace SELTANIA.Vision.Util
                     {
                         int g = image.getGreyPixel(j, k);
                         if (g > th)
-                            newImage.setPixel(j, k, RImage.BACKGROUND);
+                            image.setPixel(j, k, RImage.BACKGROUND);
                         else
-                            newImage.setPixel(j, k, RImage.FOREGROUND);
+                            image.setPixel(j, k, RImage.FOREGROUND);
                     }
                 }
 
-            return newImage;
+            return image;
         }
 
     }

@@ -65,12 +65,10 @@ namespace SELTANIA.Vision.Barcode.PDF417
 
 
                 int[] text = test.Decode(startCodewords);
-                byte[] bytes = new byte[text.GetLength(0)];
                 System.Console.WriteLine("result = ");
                 for (int t = 0; t < text.GetLength(0); t++)
                 {
                     System.Console.WriteLine(", " + text[t]);
-                    bytes[t] = (byte)text[t];
                 }
                 System.Console.WriteLine("");
 
@@ -163,9 +161,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
 
                         if (field == PDF417Data.MACROPDF_SEGMENT_COUNT || field == PDF417Data.MACROPDF_FILESIZE || field == PDF417Data.MACROPDF_CHECKSUM || field == PDF417Data.MACROPDF_TIMESTAMP)
                         {
-                            string FileNo = FromBase900(cws, pointer, totalCws);
-                            
-                            macroPDFFields[field] = FileNo;
+                            macroPDFFields[field] = FromBase900(cws, pointer, totalCws);
                         }
                         else
                         {
@@ -245,7 +241,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
                 {
                     if (curCw >= 900)
                         throw new InvalidCWException("Codeword " + curCw + " found in Text mode");
-                    int[] m = { (int)Math.Floor((double)(curCw / 30)), curCw % 30 };
+                    int[] m = { curCw / 30, curCw % 30 };
                     for (int i = 0; i < 2; i++)
                     {
                         string[] alpha = setUpperAlpha;
@@ -447,7 +443,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
                 pointer[0]++;
         }
 
-        BigInteger b = BigInteger.valueOf((long)0);
+        BigInteger b = BigInteger.valueOf(0);
 
             for (int i=0; i< cwTmpCnt; i++)
             {
@@ -468,7 +464,7 @@ namespace SELTANIA.Vision.Barcode.PDF417
             string message = "";
 
             int tcount = 0;
-            BigInteger temp = BigInteger.valueOf((long)0);
+            BigInteger temp = BigInteger.valueOf(0);
             for (; index < cw.GetLength(0) && index < totalCws; index++)
             {
                 int curCW = cw[index];

@@ -55,7 +55,7 @@ namespace SELTANIA.Vision.Progress.core
         /// <param name="step">step in within subprocess</param>
         public void reportProgress(double step)
         {
-            double percentSub = step / (double)numberofStepsSubprocess * 100f;
+            double percentSub = step / numberofStepsSubprocess * 100f;
             percentSub = percentSub * percentStep / 100;
 
             percentSub = percentSub + currentPercent;
