@@ -83,6 +83,7 @@ public class PDF417Sample
         RImage rimg = new SELTANIA.Vision.RImage(image);
         PDF417Data[] results = reader.Read(rimg);
         rimg = null;
+        image.Dispose();
         image = null;
         Console.WriteLine("End " + System.DateTime.Now);
 
@@ -135,6 +136,7 @@ public class PDF417Sample
         Graphics g = Graphics.FromImage(bmp);
         g.DrawImage(img, 0, 0, img.Width, img.Height);
         g.Dispose();
+        img.Dispose();
 
         return bmp;
 

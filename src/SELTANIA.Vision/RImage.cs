@@ -39,15 +39,15 @@ namespace SELTANIA.Vision
 			if (format == PixelFormat.Format32bppArgb)
 				pixelByteSize = 4;
 			
-			for(int x = 0; x<width-1; x++)
+			for(int x = 0; x<width; x++)
 			{
-				for(int y = 0 ; y <height-1; y++)
+				for(int y = 0 ; y <height; y++)
 				{
 					try
 					{
-						int R = ((((System.Runtime.InteropServices.Marshal.ReadInt32(bd.Scan0, (bd.Stride * y) + (x * pixelByteSize)+2)) & 0x000000FF))); //Red            
-						int G = ((((System.Runtime.InteropServices.Marshal.ReadInt32(bd.Scan0, (bd.Stride * y) + (x * pixelByteSize)+1)) & 0x000000FF))); //Green
-						int B = ((((System.Runtime.InteropServices.Marshal.ReadInt32(bd.Scan0, (bd.Stride * y) + (x * pixelByteSize)))) & 0x000000FF)); //Blue	             
+						int R = ((((System.Runtime.InteropServices.Marshal.ReadByte(bd.Scan0, (bd.Stride * y) + (x * pixelByteSize)+2)) & 0x000000FF))); //Red            
+						int G = ((((System.Runtime.InteropServices.Marshal.ReadByte(bd.Scan0, (bd.Stride * y) + (x * pixelByteSize)+1)) & 0x000000FF))); //Green
+						int B = ((((System.Runtime.InteropServices.Marshal.ReadByte(bd.Scan0, (bd.Stride * y) + (x * pixelByteSize)))) & 0x000000FF)); //Blue	             
 						bmp[x, y] =  (R << 16) + (G << 8) + B;
                     
 					}
@@ -82,7 +82,7 @@ namespace SELTANIA.Vision
 		{
 			Bitmap copy = new Bitmap(width , height, PixelFormat.Format24bppRgb); 
 			Graphics g = Graphics.FromImage(copy);
-			g.FillRectangle(new SolidBrush(Color.White), new Rectangle(0, 0, width, height));
+			g.FillRectangle(Brushes.White, new Rectangle(0, 0, width, height));
 			if (image != null) g.DrawImage(image,0,0);
 			g.Dispose();
 			g = null;

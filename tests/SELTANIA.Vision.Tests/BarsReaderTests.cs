@@ -50,14 +50,16 @@ namespace SELTANIA.Vision.Tests
         {
             BarsReader reader = new BarsReader(null);
 
-            // a 10 x 40 bar, and a block that touches its corner only: not of the same area
+            // a 10 x 40 bar, and a block that touches its corner only: not of the same area; a 10 x 20 bar on the left edge
             Bitmap bars = new Bitmap(100, 100);
             using (Graphics g = Graphics.FromImage(bars)) {
                 g.Clear(Color.White);
                 g.FillRectangle(Brushes.Black, 20, 20, 10, 40);
                 g.FillRectangle(Brushes.Black, 30, 60, 5, 5);
+                g.FillRectangle(Brushes.Black, 0, 70, 10, 20);
             }
             Assert.Equal(400, reader.getAreaSize(ImageTools.toBackWhite(new RImage(bars)), new RPoint(25, 30), RImage.FOREGROUND));
+            Assert.Equal(200, reader.getAreaSize(ImageTools.toBackWhite(new RImage(bars)), new RPoint(5, 80), RImage.FOREGROUND));
 
             Bitmap picture = Pictures.Load("pdf2.jpg");
             RImage image = ImageTools.toBackWhite(new RImage(picture));

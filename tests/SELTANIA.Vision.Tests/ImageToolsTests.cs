@@ -42,6 +42,8 @@ namespace SELTANIA.Vision.Tests
             Assert.Equal(0, image.getGreyPixel(50, 20));
             Assert.Equal(85, image.getGreyPixel(50, 60));
             Assert.Equal(255, image.getGreyPixel(50, 140));
+            // 100.67 on average
+            Assert.Equal(101, new Histogram(Stripes(4, 100, 101, 101)).getMean());
         }
 
         [Fact]
@@ -50,7 +52,9 @@ namespace SELTANIA.Vision.Tests
             foreach (PixelFormat f in new[] { PixelFormat.Format32bppArgb, PixelFormat.Format32bppRgb, PixelFormat.Format32bppPArgb }) {
                 Bitmap b = new Bitmap(4, 3, f);
                 b.SetPixel(1, 1, Color.FromArgb(10, 20, 30));
+                b.SetPixel(3, 2, Color.FromArgb(10, 20, 30));
                 Assert.Equal(0x0a141e, new RImage(b).getPixel(1, 1));
+                Assert.Equal(0x0a141e, new RImage(b).getPixel(2, 3));
             }
             // black on white, as a GIF: 8 bits a pixel, indexed
             Bitmap rgb = new Bitmap(4, 3, PixelFormat.Format24bppRgb);
@@ -79,6 +83,9 @@ namespace SELTANIA.Vision.Tests
                     for (int y = 0; y < 9; y++)
                         Assert.Equal(bars[x / 4] == 0 ? RImage.FOREGROUND : RImage.BACKGROUND, image.getPixel(y, x));
             }
+            RImage grey = Stripes(4, 0, 200);
+            ImageTools.toBackWhite(grey);
+            Assert.Equal(200, grey.getGreyPixel(0, 4));
         }
     }
 }

@@ -25,12 +25,16 @@ namespace SELTANIA.Vision.Tests
         public void PAVectorizerGivesOneObjectPerBarWithItsAxisAlongTheBar()
         {
             VectorizedImage vi = new PAVectorizer().vectorize(ImageTools.toBackWhite(new RImage(Bars())));
-            // the first object is the picture's last column and row, that RImage leaves black
-            Assert.Equal(4, vi.getObjects().size());
-            Assert.Equal(4, vi.getLinesAsArray().Length);
+            AreaWalker walker = new AreaWalker(ImageTools.toBackWhite(new RImage(Bars())), new RPoint(20, 15), true);
+            int walked = 0;
+            while (walker.getNextPoint() != null) walked++;
+            Assert.Equal(300, walked);
+            Assert.Equal(3, vi.getObjects().size());
+            Assert.Equal(3, vi.getLinesAsArray().Length);
             for (int i = 0; i < 3; i++) {
-                ImageObject bar = (ImageObject)vi.getObjects().elementAt(i + 1);
+                ImageObject bar = (ImageObject)vi.getObjects().elementAt(i);
                 Assert.Equal(300, bar.getArea());
+                Assert.Equal(108, bar.getPerimeterLength());
                 Line pa = bar.getPA();
                 Assert.InRange(pa.getMiddlePoint().x, 20 * i + 22, 20 * i + 24);
                 Assert.InRange(Math.Abs(pa.x1 - pa.x2), 0, 1);
@@ -46,11 +50,11 @@ namespace SELTANIA.Vision.Tests
                 g.Clear(Color.White);
                 g.DrawLine(Pens.Black, 10, 10, 70, 40);
             }
-            // the first line is the picture's last column, that RImage leaves black
-            Line l = (Line)new Vectorizer().vectorize(new RImage(b)).getLines().elementAt(1);
+            Line l = (Line)new Vectorizer().vectorize(new RImage(b)).getLines().elementAt(0);
             Assert.Equal(new[] { 10.0, 10.0 }, new[] { l.x1, l.y1 });
             Assert.InRange(l.x2, 69, 70);
             Assert.InRange(l.y2, 39, 40);
+            Assert.Equal(Math.Atan((l.y2 - l.y1) / (l.x2 - l.x1)) * 180 / Math.PI, l.getAngle(), 4);
         }
 
         [Fact]
@@ -58,7 +62,7 @@ namespace SELTANIA.Vision.Tests
         {
             Bitmap back = Bars();
             VectorizedImage vi = new PAVectorizer().vectorize(ImageTools.toBackWhite(new RImage(Bars())));
-            RPoint middle = ((Line)vi.getLines().elementAt(1)).getMiddlePoint();   // the first bar's
+            RPoint middle = ((Line)vi.getLines().elementAt(1)).getMiddlePoint();   // the second bar's
             string png = Path.Combine(Path.GetTempPath(), "lines.png"), jpg = Path.Combine(Path.GetTempPath(), "lines.jpg");
             File.Delete(png);
             File.Delete(jpg);

@@ -17,6 +17,7 @@ public class AreaWalker {
 	image = im;
 	if (initVisited)
 	    image.initializeVisited();
+	image.setVisited(p);
 	pendingPoints.addElement(p);
   }
 

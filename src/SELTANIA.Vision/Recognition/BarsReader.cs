@@ -286,7 +286,7 @@ namespace SELTANIA.Vision.Recognition
             {
                 RPoint t;
                 // try next X - 1 
-                if (actualPoint.x > 1)
+                if (actualPoint.x > 0)
                 {
                     t = new RPoint(actualPoint.x - 1, actualPoint.y);
                     if (!wasRead[(int)t.x, (int)t.y])				// take out comes from visited
@@ -316,7 +316,7 @@ namespace SELTANIA.Vision.Recognition
                 }
 
                 // try next Y - 1
-                if (actualPoint.y > 1)
+                if (actualPoint.y > 0)
                 {
                     t = new RPoint(actualPoint.x, actualPoint.y - 1);
                     if (!wasRead[(int)t.x, (int)t.y])				// take out comes from visited
@@ -401,7 +401,7 @@ namespace SELTANIA.Vision.Recognition
                 RPoint t;
 
                 // try next X - 1 
-                if (actualPoint.x > 1)
+                if (actualPoint.x > 0)
                 {
                     t = new RPoint(actualPoint.x - 1, actualPoint.y);
                     if (!wasRead[(int)t.x, (int)t.y])				// take out comes from visited
@@ -433,7 +433,7 @@ namespace SELTANIA.Vision.Recognition
                 }
 
                 // try next Y - 1
-                if (actualPoint.y > 1)
+                if (actualPoint.y > 0)
                 {
                     t = new RPoint(actualPoint.x, actualPoint.y - 1);
                     if (!wasRead[(int)t.x, (int)t.y])				// take out comes from visited

@@ -37,6 +37,7 @@ namespace SELTANIA.Vision.Recognition
 		private Line longPA = null;
 		private Line realPA = null;
 		private RPoint[] perimeterPixels = null;
+		private int perimeterLength = 0;
 		private double maxLength = 0;
 		
 		internal RPoint nearestCorner = new RPoint(999999, 999999);
@@ -160,6 +161,7 @@ namespace SELTANIA.Vision.Recognition
 			perimeterPixels = new RPoint[perimeterPoints.size()];
 			for (int i = 0; i < perimeterPixels.Length; i++)
 				perimeterPixels[i] = (RPoint) perimeterPoints.elementAt(i);
+			perimeterLength = perimeterPixels.Length;
 			
 			// Calculate the center of mass
 			centerOfMass = new RPoint(cx / area, cy / area);
@@ -212,7 +214,7 @@ namespace SELTANIA.Vision.Recognition
 		/// </returns>
 		public int getPerimeterLength()
 		{
-			return perimeterPixels.Length;
+			return perimeterLength;
 		}
 		
         /// <summary>

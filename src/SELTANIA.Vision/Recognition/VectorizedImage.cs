@@ -61,8 +61,9 @@ namespace SELTANIA.Vision.Recognition
 				if (o != null)
 				{
 					Line l=(Line)pLines.elementAt(i);
-					g.DrawLine(new System.Drawing.Pen(colors[i%colors.GetLength(0)]),(int)l.x1-x,(int)l.y1-y,
-						(int)l.x2-x,(int)l.y2-y);    
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(colors[i%colors.GetLength(0)]))
+						g.DrawLine(pen,(int)l.x1-x,(int)l.y1-y,
+							(int)l.x2-x,(int)l.y2-y);    
 				}
 			}
 		}
@@ -86,14 +87,16 @@ namespace SELTANIA.Vision.Recognition
 		{
 			if (pLines==null) 
 				pLines=lines;
-			draw(pLines, backImage, (int)px, (int)py).Save(file, System.Drawing.Imaging.ImageFormat.Png);
+			using (Bitmap b = draw(pLines, backImage, (int)px, (int)py))
+				b.Save(file, System.Drawing.Imaging.ImageFormat.Png);
 		}
 
 		public void exportToJPG(string file, Vector pLines, System.Drawing.Bitmap backImage, double px, double py)
 		{
 			if (pLines==null) 
 				pLines=lines;
-			draw(pLines, backImage, (int)px, (int)py).Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
+			using (Bitmap b = draw(pLines, backImage, (int)px, (int)py))
+				b.Save(file, System.Drawing.Imaging.ImageFormat.Jpeg);
 		}
 
 				

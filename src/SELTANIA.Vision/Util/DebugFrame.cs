@@ -29,20 +29,20 @@ public class DebugFrame  : Form {
 
 			Graphics g = e.Graphics;
 			// erease background
-			g.FillRectangle( new SolidBrush(Color.White), new Rectangle(0, 0, 100, 100));
+			g.FillRectangle( Brushes.White, new Rectangle(0, 0, 100, 100));
 			if (parentFrame.rimage != null)
 				g.DrawImage (parentFrame.rimage.getImage (), new PointF(0f,0f) ) ;
 
 			if (parentFrame.points != null) {
 				for (int i = 0; i < parentFrame.points.size (); i ++) {
 					RPoint p = (RPoint)parentFrame.points.elementAt (i);
-					g.FillRectangle (new SolidBrush(Color.Red), new Rectangle ( (int)p.x, (int)p.y, 1, 1));
+					g.FillRectangle (Brushes.Red, new Rectangle ( (int)p.x, (int)p.y, 1, 1));
 				}
 			}
 
 			if (parentFrame.lines != null) {
 				for (int i = 0; i < parentFrame.lines.GetLength (0); i ++) {
-					if (parentFrame.lines[i] != null) g.DrawLine(new Pen(Color.Red), (int) parentFrame.lines[i].x1, (int) parentFrame.lines[i].y1, (int) parentFrame.lines[i].x2, (int) parentFrame.lines[i].y2);
+					if (parentFrame.lines[i] != null) g.DrawLine(Pens.Red, (int) parentFrame.lines[i].x1, (int) parentFrame.lines[i].y1, (int) parentFrame.lines[i].x2, (int) parentFrame.lines[i].y2);
 				}
 			}
 

@@ -50,7 +50,7 @@ namespace SELTANIA.Vision.Util
                     }
                 }
             }
-            this.mean = (int)Math.Round((double)(total/acc));
+            this.mean = (int)Math.Round((double)total/acc);
 
             cumulative[0] = histogram[0];
             for (int i=1; i<histogram.GetLength(0); i++) {

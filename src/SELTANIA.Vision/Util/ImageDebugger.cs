@@ -17,7 +17,7 @@ namespace SELTANIA.Vision.Util
             int width = 800;
             this.outputImage = new Bitmap(width, height);
             g2 = Graphics.FromImage(outputImage);
-            g2.FillRectangle(new SolidBrush(Color.White), new Rectangle(0, 0, width, height));
+            g2.FillRectangle(Brushes.White, new Rectangle(0, 0, width, height));
             if (backImage != null)
                 g2.DrawImage(backImage, 0, 0);
         }
@@ -37,13 +37,15 @@ namespace SELTANIA.Vision.Util
             for (int i = 0; i < pLines.size(); i++)
             {
                 Line l = (Line)pLines.elementAt(i);
-                g2.DrawLine(new Pen(colors[i % colors.GetLength(0)]), (int)l.x1, (int)l.y1, (int)l.x2, (int)l.y2);
+                using (Pen pen = new Pen(colors[i % colors.GetLength(0)]))
+                    g2.DrawLine(pen, (int)l.x1, (int)l.y1, (int)l.x2, (int)l.y2);
             }
         }
 
         public void exportText(int x, int y, string t)
         {
-            g2.DrawString(t, SystemFonts.DefaultFont, new SolidBrush(colors[lastColor]), x, y);
+            using (Brush brush = new SolidBrush(colors[lastColor]))
+                g2.DrawString(t, SystemFonts.DefaultFont, brush, x, y);
         }
 
         private Color[] colors =  new Color[] 
@@ -55,14 +57,16 @@ namespace SELTANIA.Vision.Util
         {
             lastColor++;
             lastColor = lastColor % colors.GetLength(0);
-            g2.DrawLine(new Pen(colors[lastColor]), (int)l.x1, (int)l.y1, (int)l.x2, (int)l.y2);
+            using (Pen pen = new Pen(colors[lastColor]))
+                g2.DrawLine(pen, (int)l.x1, (int)l.y1, (int)l.x2, (int)l.y2);
         }
 
         public void exportPoint(RPoint p)
         {
             lastColor++;
             lastColor = lastColor % colors.GetLength(0);
-            g2.FillRectangle(new SolidBrush(colors[lastColor]), (int)p.x, (int)p.y, 1, 1);
+            using (Brush brush = new SolidBrush(colors[lastColor]))
+                g2.FillRectangle(brush, (int)p.x, (int)p.y, 1, 1);
         }
 
 
@@ -78,6 +82,7 @@ namespace SELTANIA.Vision.Util
             {
                 Console.Write(e.StackTrace);
             }
+            outputImage.Dispose();
         }
 
     }

@@ -18,7 +18,7 @@ namespace SELTANIA.Vision.Util
             int bc = image.getWidth();
             Bitmap img = new Bitmap(bc, br);
             Graphics g = Graphics.FromImage(img);
-            g.FillRectangle(new SolidBrush(Color.White), new Rectangle(0, 0, bc, br));
+            g.FillRectangle(Brushes.White, new Rectangle(0, 0, bc, br));
             g.DrawImage(image.getImage(), 0, 0);
             g.Dispose();
             g = null;
@@ -68,6 +68,7 @@ namespace SELTANIA.Vision.Util
             int bc = image.getWidth();
             Histogram h = new Histogram(image);
             int th = h.getThreshold();
+            RImage newImage = image.getCopy();
 
             for (int j = 0; j < br; j++)
                 {
@@ -75,13 +76,13 @@ namespace SELTANIA.Vision.Util
                     {
                         int g = image.getGreyPixel(j, k);
                         if (g > th)
-                            image.setPixel(j, k, RImage.BACKGROUND);
+                            newImage.setPixel(j, k, RImage.BACKGROUND);
                         else
-                            image.setPixel(j, k, RImage.FOREGROUND);
+                            newImage.setPixel(j, k, RImage.FOREGROUND);
                     }
                 }
 
-            return image;
+            return newImage;
         }
 
     }

@@ -5,12 +5,12 @@ namespace SELTANIA.Vision.Util
         /** converts an angle containing degress in radians a radian value */
         public static double toRadians(double d)
         {
-            return 0.01745277777777778 * d;
+            return (System.Math.PI / 180) * d;
         }
         /** converts a radian angle into a degree angle */
         public static double toDegrees(double r)
         {
-            return r / 0.01745277777777778;
+            return r / (System.Math.PI / 180);
         }
 
         public static int[][] createArray2D(int r, int c)

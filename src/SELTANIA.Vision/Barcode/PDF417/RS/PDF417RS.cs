@@ -188,7 +188,7 @@ namespace SELTANIA.Vision.Barcode.PDF417.RS
 
                 if (num1 != 0)
                 {
-                    if (jlist[i] < (recr.GetLength(0) + 1))
+                    if (jlist[i] < recr.GetLength(0))
                     {
                         
                         recr[jlist[i]] = gf.Substract(recr[jlist[i]],
