@@ -25,6 +25,7 @@ namespace SELTANIA.Vision.Recognition
             image = im;  //for visited
             if (initVisited)
                 image.initializeVisited();
+            image.setVisited(p);
 
             pendingPoints.addElement(p);
         }

@@ -48,7 +48,8 @@ namespace SELTANIA.Vision.Recognition
                 if (obj != null)
                 {
                     Line l = (Line)pLines.elementAt(i);
-                    g.DrawLine(new Pen(colors[i % colors.GetLength(0)]), (int)l.x1 - x, (int)l.y1 - y, (int)l.x2 - x, (int)l.y2 - y);
+                    using (Pen pen = new Pen(colors[i % colors.GetLength(0)]))
+                        g.DrawLine(pen, (int)l.x1 - x, (int)l.y1 - y, (int)l.x2 - x, (int)l.y2 - y);
                 }
             }
         }

@@ -98,7 +98,7 @@ namespace SELTANIA.Vision.Util
                 var g = e.Graphics;
 
                 //paint white background
-                g.FillRectangle(new SolidBrush(Color.White), new Rectangle(0, 0, 100, 100));
+                g.FillRectangle(Brushes.White, new Rectangle(0, 0, 100, 100));
 
                 if (parentFrame.rimage != null)
                     g.DrawImage(parentFrame.rimage.getImage(), new PointF(0, 0));
@@ -108,7 +108,7 @@ namespace SELTANIA.Vision.Util
                     for (int i = 0; i < parentFrame.points.size(); i++)
                     {
                         RPoint p = (RPoint)parentFrame.points.elementAt(i);
-                        g.FillRectangle(new SolidBrush(Color.Red), new Rectangle((int)p.x, (int)p.y, 1, 1));
+                        g.FillRectangle(Brushes.Red, new Rectangle((int)p.x, (int)p.y, 1, 1));
                     }
                 }
 
@@ -117,7 +117,7 @@ namespace SELTANIA.Vision.Util
                     for (int i = 0; i < parentFrame.lines.GetLength(0); i++)
                     {
                         if (parentFrame.lines[i] != null)
-                            g.DrawLine(new Pen(Color.Red), (int)parentFrame.lines[i].x1,
+                            g.DrawLine(Pens.Red, (int)parentFrame.lines[i].x1,
                                 (int)parentFrame.lines[i].y1, (int)parentFrame.lines[i].x2,
                                 (int)parentFrame.lines[i].y2);
                     }

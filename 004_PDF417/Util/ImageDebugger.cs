@@ -23,7 +23,7 @@ namespace SELTANIA.Vision.Util {
             int h = 800;
 			outputImage = new Bitmap(w, h);
 			g2 = Graphics.FromImage(outputImage);
-			g2.FillRectangle(new SolidBrush(Color.White),new Rectangle(0,0,w,h));
+			g2.FillRectangle(Brushes.White,new Rectangle(0,0,w,h));
 			if (backImage != null)
 				g2.DrawImage(backImage,0,0);
 		}
@@ -37,7 +37,8 @@ namespace SELTANIA.Vision.Util {
 		public void exportLines(Vector pLines) {
 			for (int i = 0; i < pLines.size(); i++) {
 				SELTANIA.Vision.Recognition.Line l = (SELTANIA.Vision.Recognition.Line)pLines.elementAt(i);
-				g2.DrawLine(new Pen(colors[i % colors.GetLength(0)]),(int)l.x1,(int)l.y1,(int)l.x2,(int)l.y2);
+				using (Pen pen = new Pen(colors[i % colors.GetLength(0)]))
+					g2.DrawLine(pen,(int)l.x1,(int)l.y1,(int)l.x2,(int)l.y2);
 			}
 		}
 
@@ -46,13 +47,15 @@ namespace SELTANIA.Vision.Util {
 		public void exportLine(SELTANIA.Vision.Recognition.Line l) {
 			lastColor++;
 			lastColor %= colors.GetLength(0);
-			g2.DrawLine(new Pen(colors[lastColor]),(int)l.x1,(int)l.y1,(int)l.x2,(int)l.y2);
+			using (Pen pen = new Pen(colors[lastColor]))
+				g2.DrawLine(pen,(int)l.x1,(int)l.y1,(int)l.x2,(int)l.y2);
 		}
 
 		public void exportPoint(RPoint p) {
 			lastColor++;
 			lastColor %= colors.GetLength(0);
-			g2.DrawLine(new Pen(colors[lastColor]),(int)p.x,(int)p.y,(int)p.x,(int)p.y);
+			using (Brush brush = new SolidBrush(colors[lastColor]))
+				g2.FillRectangle(brush,(int)p.x,(int)p.y,1,1);
 		}
 
 		public void export(string file) {
@@ -63,6 +66,7 @@ namespace SELTANIA.Vision.Util {
 			}catch(System.Exception e) {
 				System.Console.Write(e.StackTrace);
 			}
+			outputImage.Dispose();
 		}
 	}
 

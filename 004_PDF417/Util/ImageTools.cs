@@ -13,7 +13,7 @@ namespace SELTANIA.Vision.Util {
 			// A copy of the image to return
 			Bitmap outputImage = new Bitmap(w,h);
 			Graphics g2 = Graphics.FromImage(outputImage);
-			g2.FillRectangle(new SolidBrush(Color.White),new Rectangle(0,0,w,h));
+			g2.FillRectangle(Brushes.White,new Rectangle(0,0,w,h));
 			g2.DrawImage(image.getImage(),0,0);
 			g2.Dispose();
 			g2 = null;
@@ -61,17 +61,18 @@ namespace SELTANIA.Vision.Util {
 			int w = image.getWidth();
 			Histogram hist = new Histogram(image);
 			int threshold = hist.getThreshold();
+			RImage rimage = image.getCopy();
 
 			for(int j = 0; j < h; j++) {
 				for(int i = 0; i < w; i++) {
 					int colorv = image.getGreyPixel(j,i);
 					if( colorv > threshold)
-						image.setPixel(j, i, RImage.BACKGROUND);
+						rimage.setPixel(j, i, RImage.BACKGROUND);
 					else
-						image.setPixel(j, i, RImage.FOREGROUND);
+						rimage.setPixel(j, i, RImage.FOREGROUND);
 				}
 			}
-			return image;
+			return rimage;
 		}
 
 	} // ends 

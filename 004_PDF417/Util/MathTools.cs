@@ -1,11 +1,11 @@
 namespace SELTANIA.Vision.Util {
 	public class MathTools {
 		public static double toRadians(double d) {
-			return 0.01745277777777777777777777 * d;
+			return (System.Math.PI / 180) * d;
 		}
 		
 		public static double toDegrees(double r) {
-			return(r / 0.01745277777777777777777777);
+			return(r / (System.Math.PI / 180));
 		}
 		
 		public static int[][] createArray2D(int r, int c)

@@ -26,7 +26,7 @@ namespace SELTANIA.Vision.Util {
 
 
 		public static void setProperty(string name, string val) {
-			props.Add(name,val);
+			props[name] = val;
 		}
 
 		public static string getProperty(string name,string def) {
