@@ -53,6 +53,7 @@ public class PDF417Sample
 		SELTANIA.Vision.RImage rimg = new RImage(bit);
 		SELTANIA.Vision.PDF417.PDF417Data[] symDatas = scanner.Read(rimg);
 		rimg = null;
+		bit.Dispose();
 		bit = null;
 		System.Console.WriteLine("End " + System.DateTime.Now);
 
@@ -61,7 +62,7 @@ public class PDF417Sample
 		for (int i = 0; i < symDatas.GetLength(0); i++)
 		{
 			if (symDatas[i].GetConfidence() < 0)
-				System.Console.WriteLine("\bBarcode found but It CONTAINS ERRORS which could not be corrected " + 
+				System.Console.WriteLine("\nBarcode found but It CONTAINS ERRORS which could not be corrected " + 
 					symDatas[i].ToString());
 			else if (symDatas[i].GetConfidence() > 0)
 				System.Console.WriteLine("\nBarcode  found and errors corrected " + 
@@ -102,6 +103,7 @@ public class PDF417Sample
 		System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bufimg);
 		g.DrawImage(img, 0, 0, img.Width, img.Height);
 		g.Dispose();
+		img.Dispose();
 		return bufimg;
 	}
 }
